@@ -250,6 +250,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             mExplorers.Add(key, secondaryExplorerCtrl);
             // Current display settings and type hides are applied before the window is shown.
             ApplyExplorerSettings(key);
+            if (serialize)
+                mExplorerSettings.SecondarExplorers[key] = ele.ToString();
             // Without a window manager the explorer is still registered and reachable through
             // GetExplorer, but it has no window.
             if (TheWindowManager != null)
@@ -850,8 +852,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
 
         /// <summary>
-        /// Removal is keyed by the window key, while entries were added under the window title. An
-        /// entry is only removed when the two happen to be equal.
+        /// Entries were added under the window's upper-cased title, so they are removed by it.
         /// </summary>
         private void RootTools_ToolRemoved(Object sender, ToolEventArgs args)
         {
@@ -860,7 +861,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             if (mExplorerWindows.ContainsKey(windowKey))
             {
-                mStateButtonTools.Remove(windowKey);
+                mStateButtonTools.Remove(((IWindow)mExplorerWindows[windowKey]).Title.ToUpperInvariant());
             }
         }
 

@@ -18,8 +18,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
  
         /// <summary>
-        /// Copies the current settings into the form each time before showing it; DisplayFolders is
-        /// not copied.
+        /// Copies the current settings into the form each time before showing it.
         /// </summary>
         public override void Execute()
         {
@@ -32,6 +31,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 mExplorerSettingsForm.HideNonWritableLIBY = mExplorerSettings.HideNonWritableLIBY;
                 mExplorerSettingsForm.ShowPointWorlds = mExplorerSettings.ShowPointWorlds;
                 mExplorerSettingsForm.ShowTUBIROD = mExplorerSettings.ShowTUBIROD;
+                mExplorerSettingsForm.DisplayFolders = mExplorerSettings.DisplayFolders;
                 mExplorerSettingsForm.Show();
             }
         }

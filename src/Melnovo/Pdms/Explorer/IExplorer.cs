@@ -1,0 +1,9 @@
+namespace Melnovo.Pdms.Explorer
+{
+    /// <summary>
+    /// An explorer tree handed to other add-ins.
+    /// </summary>
+    public interface IExplorer
+    {
+    }
+}
