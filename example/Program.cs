@@ -13,7 +13,7 @@ using MELNOVO.PDMS.Presentation;
 
 namespace ExplorerExample
 {
-    internal static class Program
+    public static class Program
     {
         private static readonly string[] mExplorers =
         {
@@ -36,22 +36,49 @@ namespace ExplorerExample
             }
 
             SettingsManager settingsManager = new SettingsManager(args.Length > 2 ? args[2] : "explorer.settings");
+            ServiceManager serviceManager = CreateServiceManager(args[0], settingsManager);
+            IAddin addin = new ExplorerAddin();
+            addin.Start(serviceManager);
+
+            WindowManager windowManager = (WindowManager)serviceManager.GetService(typeof(WindowManager));
+            foreach (MenuTool menu in AddRibbonTools((CommandBarManager)serviceManager.GetService(typeof(CommandBarManager))))
+            {
+                windowManager.MainForm.MainMenuStrip.Items.Add(menu.CreateMenuItem());
+            }
+            ((CommandBarManager)serviceManager.GetService(typeof(CommandBarManager))).RaiseUILoaded();
+            windowManager.RaiseWindowLayoutLoaded();
+            Application.Run(windowManager.MainForm);
+
+            addin.Stop();
+            settingsManager.Save();
+            return 0;
+        }
+
+        /// <summary>
+        /// The module's service manager with the host's command bar, command, window and settings
+        /// managers.
+        /// </summary>
+        public static ServiceManager CreateServiceManager(string module, SettingsManager settingsManager)
+        {
             if (settingsManager.SettingsGroups["module"] == null)
             {
                 settingsManager.SettingsGroups.Add("module");
             }
             CommandManager commandManager = new CommandManager();
-            CommandBarManager commandBarManager = new CommandBarManager(commandManager);
-            WindowManager windowManager = new WindowManager();
-            ServiceManager serviceManager = new ServiceManager(args[0]);
+            ServiceManager serviceManager = new ServiceManager(module);
             serviceManager.AddService(typeof(CommandManager), commandManager);
-            serviceManager.AddService(typeof(CommandBarManager), commandBarManager);
-            serviceManager.AddService(typeof(WindowManager), windowManager);
+            serviceManager.AddService(typeof(CommandBarManager), new CommandBarManager(commandManager));
+            serviceManager.AddService(typeof(WindowManager), new WindowManager());
             serviceManager.AddService(typeof(SettingsManager), settingsManager);
+            return serviceManager;
+        }
 
-            IAddin addin = new ExplorerAddin();
-            addin.Start(serviceManager);
-
+        /// <summary>
+        /// Adds the ribbon tools a host's UI file would: a toggle per standard explorer and the
+        /// Explorer Settings button, in two menus for the main form's menu bar.
+        /// </summary>
+        public static MenuTool[] AddRibbonTools(CommandBarManager commandBarManager)
+        {
             MenuTool explorersMenu = commandBarManager.RootTools.AddMenuTool("MELNOVO.Explorers", "Explorers", null);
             foreach (string explorer in mExplorers)
             {
@@ -62,16 +89,7 @@ namespace ExplorerExample
             MenuTool settingsMenu = commandBarManager.RootTools.AddMenuTool("MELNOVO.Settings", "Settings", null);
             commandBarManager.RootTools.AddButtonTool("MELNOVO.Settings.Explorer Settings", "Explorer Settings", null, "");
             settingsMenu.Tools.AddTool("MELNOVO.Settings.Explorer Settings");
-            windowManager.MainForm.MainMenuStrip.Items.Add(explorersMenu.CreateMenuItem());
-            windowManager.MainForm.MainMenuStrip.Items.Add(settingsMenu.CreateMenuItem());
-
-            commandBarManager.RaiseUILoaded();
-            windowManager.RaiseWindowLayoutLoaded();
-            Application.Run(windowManager.MainForm);
-
-            addin.Stop();
-            settingsManager.Save();
-            return 0;
+            return new MenuTool[] { explorersMenu, settingsMenu };
         }
 
         /// <summary>
