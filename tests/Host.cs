@@ -60,18 +60,19 @@ namespace ExplorerTests
         private readonly SettingsManager mSettingsManager;
 
         /// <summary>
-        /// Loads the data, runs the host's own setup, then starts the add-in in the module.
+        /// Loads the data and builds the host's services, lets the host do its own setup, then
+        /// starts the add-in in the module.
         /// </summary>
-        public Host(string module, string db = Db, string settingsFile = null, Action beforeStart = null)
+        public Host(string module, string db = Db, string settingsFile = null, Action<ServiceManager> beforeStart = null)
         {
             Reset();
             LoadDb(db);
-            if (beforeStart != null)
-            {
-                beforeStart();
-            }
             mSettingsManager = new SettingsManager(settingsFile ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".settings"));
             Services = Program.CreateServiceManager(module, mSettingsManager);
+            if (beforeStart != null)
+            {
+                beforeStart(Services);
+            }
             ((IAddin)Addin).Start(Services);
             mLast = this;
         }
