@@ -195,6 +195,8 @@ namespace ExplorerTests
             Assert.Equal(new object[] { "=1/4", "=1/7" }, selections);
             Assert.Equal(new object[] { 12.0, 34.0, "=1/7" }, popup.ToArray());
             Assert.Contains("TUBING 1 of /PIPE1", Host.Texts(tree.Nodes));
+            control.resetRoot("/ZONE2");
+            Assert.Equal(new[] { "/ZONE2", "/EQUI1" }, Host.Texts(tree.Nodes));
         }
     }
 }
