@@ -41,11 +41,12 @@ namespace ExplorerExample
             addin.Start(serviceManager);
 
             WindowManager windowManager = (WindowManager)serviceManager.GetService(typeof(WindowManager));
-            foreach (MenuTool menu in AddRibbonTools((CommandBarManager)serviceManager.GetService(typeof(CommandBarManager))))
+            CommandBarManager commandBarManager = (CommandBarManager)serviceManager.GetService(typeof(CommandBarManager));
+            foreach (MenuTool menu in AddRibbonTools(commandBarManager))
             {
                 windowManager.MainForm.MainMenuStrip.Items.Add(menu.CreateMenuItem());
             }
-            ((CommandBarManager)serviceManager.GetService(typeof(CommandBarManager))).RaiseUILoaded();
+            commandBarManager.RaiseUILoaded();
             windowManager.RaiseWindowLayoutLoaded();
             Application.Run(windowManager.MainForm);
 

@@ -233,12 +233,11 @@ namespace Melnovo.Pdms.Presentation.ExplorerControl
         }
 
         /// <summary>
-        /// Chooses the filter by name and rebuilds the tree.
+        /// Chooses the filter by name; the filter box's change event rebuilds the tree.
         /// </summary>
         public void UpdateFilter(string name)
         {
             mFilterComboBox.SelectedIndex = name == null ? -1 : mFilterComboBox.Items.IndexOf(name);
-            Rebuild();
         }
 
         public void hideFilters()
