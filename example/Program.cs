@@ -57,10 +57,11 @@ namespace ExplorerExample
 
         /// <summary>
         /// The module's service manager with the host's command bar, command, window and settings
-        /// managers.
+        /// managers; the project is global when the loaded data holds a SYSTEM_GLOBAL database.
         /// </summary>
         public static ServiceManager CreateServiceManager(string module, SettingsManager settingsManager)
         {
+            Project.CurrentProject.IsGlobal = !MDB.CurrentMDB.GetFirstWorld(DbType.SYSTEM_GLOBAL).IsNull;
             if (settingsManager.SettingsGroups["module"] == null)
             {
                 settingsManager.SettingsGroups.Add("module");

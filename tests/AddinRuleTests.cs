@@ -32,7 +32,7 @@ namespace ExplorerTests
         [Fact]
         public void AdminInAGlobalProjectTitlesItsWindowSystemExplorerAndShowsTheGlobalExplorer()
         {
-            Host host = new Host("ADMIN", beforeStart: services => Project.CurrentProject.IsGlobal = true);
+            Host host = new Host("ADMIN");
 
             Assert.Equal("System Explorer", host.Window("ADMIN EXPLORER").Title);
             Assert.True(host.Window("GLOBAL EXPLORER").Visible);
@@ -107,7 +107,7 @@ namespace ExplorerTests
         [Fact]
         public void ARemovedToggleOfTheGlobalAdminExplorerCanBeAddedAgainAndFollowsItsWindow()
         {
-            Host host = new Host("ADMIN", beforeStart: services => Project.CurrentProject.IsGlobal = true);
+            Host host = new Host("ADMIN");
             string key = "MELNOVO.Explorers.Admin Explorer";
             host.Bars.RootTools.AddStateButtonTool(key, "Admin Explorer", null, "");
             host.Bars.RootTools.Remove(key);

@@ -232,7 +232,6 @@ namespace ExplorerTests
                 mLast.SettingsForm.Dispose();
                 mLast.Windows.MainForm.Dispose();
             }
-            Project.CurrentProject.IsGlobal = false;
             new ModuleManager().IntegratedMode = false;
             Selection.CurrentSelection.Members = new DbElement[0];
             CurrentElement.Element = DbElement.GetElement(null);
