@@ -229,11 +229,6 @@ namespace Melnovo.Pdms.Database
             get { return mElementType; }
         }
 
-        public DbElement Owner
-        {
-            get { return mOwner == null ? mNullElement : mOwner; }
-        }
-
         public DbElement[] Members()
         {
             return mMembers.ToArray();

@@ -53,11 +53,6 @@ namespace Melnovo.ApplicationFramework.Presentation
             set { mEnabled = value; }
         }
 
-        internal RootToolsCollection RootTools
-        {
-            get { return mRootTools; }
-        }
-
         /// <summary>
         /// The tool's command, or null when it has none or its key names no registered command.
         /// </summary>
