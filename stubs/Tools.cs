@@ -442,11 +442,11 @@ namespace Melnovo.ApplicationFramework.Presentation.Customize
         }
 
         /// <summary>
-        /// An index past the end appends.
+        /// An index past the end throws, as a list's insert does.
         /// </summary>
         public ITool InsertTool(string key, int index)
         {
-            mKeys.Insert(Math.Min(index, mKeys.Count), key);
+            mKeys.Insert(index, key);
             return mRootTools[key];
         }
 

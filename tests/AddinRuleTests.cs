@@ -149,6 +149,19 @@ namespace ExplorerTests
         }
 
         [Fact]
+        public void UILoadedAppendsNavigateToToASchematicMenuWithoutNewExplorer()
+        {
+            Host host = new Host("DESIGN");
+            MenuTool menu = host.Bars.RootTools.AddMenuTool("MELNOVO.SchematicExplorer.Menu.Context", "", null);
+            host.Bars.RootTools.AddButtonTool("Other", "Other", null, "");
+            menu.Tools.AddTool("Other");
+
+            host.Bars.RaiseUILoaded();
+
+            Assert.Equal(new[] { "Other", "", "Navigate to" }, Host.ItemTexts(Host.Items(menu)));
+        }
+
+        [Fact]
         public void LayoutLoadedInIntegratedModeLeavesTheSchematicExplorerShown()
         {
             Host host = new Host("DESIGN", beforeStart: services => new ModuleManager().IntegratedMode = true);

@@ -2423,7 +2423,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 // The submenu goes directly after the new-explorer entry when the menu has one.
                 // Otherwise it goes at the end.
-                int index = schematicContextMenuTool.Tools.Count;
+                int index = schematicContextMenuTool.Tools.Count - 1;
                 if (schematicContextMenuTool.Tools.Contains("MELNOVO.NewExplorer"))
                     index = schematicContextMenuTool.Tools.IndexOf("MELNOVO.NewExplorer");
 
