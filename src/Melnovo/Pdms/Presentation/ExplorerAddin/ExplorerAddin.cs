@@ -943,16 +943,16 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             AndFilter applicationData = new AndFilter(new TypeFilter(DbElementTypeInstance.APPLDWORLD),
                                                       new AttributeFalseFilter(DbAttributeInstance.DBWRIT));
 
-            AndFilter linknWorld = new AndFilter(new TypeFilter(DbElementTypeInstance.LINKWLD),
+            AndFilter linkWorld = new AndFilter(new TypeFilter(DbElementTypeInstance.LINKWLD),
                                                  new AttributeFalseFilter(DbAttributeInstance.DBWRIT));
 
 
             // This starts as an empty AndFilter. It is replaced only for explorers other than the
             // System explorer, which must keep its system group worlds visible.
-            AndFilter Sysfile = new AndFilter();
+            AndFilter systemGroupWorld = new AndFilter();
 
             if (explorerKey != "SYSTEM EXPLORER")
-                Sysfile = new AndFilter(new TypeFilter(DbElementTypeInstance.SYGPWL),
+                systemGroupWorld = new AndFilter(new TypeFilter(DbElementTypeInstance.SYGPWL),
                                                       new AttributeFalseFilter(DbAttributeInstance.DBWRIT));
 
 
@@ -969,10 +969,10 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 explorer.AddExtraHide(tpwld);
                 explorer.AddExtraHide(basicWorld);
                 explorer.AddExtraHide(applicationData);
-                explorer.AddExtraHide(linknWorld);
+                explorer.AddExtraHide(linkWorld);
 
                 if (explorerKey != "SYSTEM EXPLORER")
-                    explorer.AddExtraHide(Sysfile);
+                    explorer.AddExtraHide(systemGroupWorld);
 
                 explorer.AddExtraHide(assoWorld);
                 explorer.AddExtraHide(bendingElement);
@@ -983,10 +983,10 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 explorer.RemoveExtraHide(tpwld);
                 explorer.RemoveExtraHide(basicWorld);
                 explorer.RemoveExtraHide(applicationData);
-                explorer.RemoveExtraHide(linknWorld);
+                explorer.RemoveExtraHide(linkWorld);
 
                 if (explorerKey != "SYSTEM EXPLORER")
-                    explorer.RemoveExtraHide(Sysfile);
+                    explorer.RemoveExtraHide(systemGroupWorld);
 
                 explorer.RemoveExtraHide(assoWorld);
                 explorer.RemoveExtraHide(bendingElement);
@@ -1149,10 +1149,10 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string removeKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVE_ELEMENT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Remove", removeKey, null, "MELNOVO.DrawList.Remove");
-                Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = view3DExplorerTool.Tools.AddTool("Remove");
+                Melnovo.ApplicationFramework.Presentation.ITool menuItem = view3DExplorerTool.Tools.AddTool("Remove");
                 // IsFirstInGroup draws a separator above the item. Here it splits the add items
                 // from the remove items.
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem.IsFirstInGroup = true;
 
                 string removeOnlyKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVEONLY_ELEMENT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("RemoveOnly", removeOnlyKey, null, "MELNOVO.DrawList.RemoveOnly");
@@ -1160,11 +1160,11 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string highlightKey = ResourceManager.Instance.GetString("ID_COMMAND_HIGHLIGHT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Highlight", highlightKey, null, "MELNOVO.DrawList.Highlight");
-                renderDrawListTool = view3DExplorerTool.Tools.AddTool("Highlight");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = view3DExplorerTool.Tools.AddTool("Highlight");
+                menuItem.IsFirstInGroup = true;
 
-                string unhightlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
-                mCommandBarManager.RootTools.AddButtonTool("Unhighlight", unhightlightKey, null, "MELNOVO.DrawList.Unhighlight");
+                string unhighlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
+                mCommandBarManager.RootTools.AddButtonTool("Unhighlight", unhighlightKey, null, "MELNOVO.DrawList.Unhighlight");
                 view3DExplorerTool.Tools.AddTool("Unhighlight");
 
                 designContextMenuTool.Tools.AddTool("View3D");
@@ -1173,8 +1173,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 // Unlike the other branch, Attributes here is bound to a state command for the
                 // attributes docked window, so it shows checked while that window is open.
                 mCommandBarManager.RootTools.AddStateButtonTool("Attributes", attrKey, null, new DockedWindowStateCommand("Melnovo.AttributesUtility"));
-                renderDrawListTool = designContextMenuTool.Tools.AddTool("Attributes");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = designContextMenuTool.Tools.AddTool("Attributes");
+                menuItem.IsFirstInGroup = true;
 
                 // Rename and Delete are offered only when WORLD is writable.
                 if (!ReadOnly(DbType.WORLD))
@@ -1190,8 +1190,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-                renderDrawListTool = designContextMenuTool.Tools.AddTool("AddToMyData");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = designContextMenuTool.Tools.AddTool("AddToMyData");
+                menuItem.IsFirstInGroup = true;
             }
             else
             {
@@ -1215,8 +1215,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 {
                     string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
                     mCommandBarManager.RootTools.AddButtonTool("AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-                    Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = designContextMenuTool.Tools.AddTool("AddToMyData");
-                    renderDrawListTool.IsFirstInGroup = true;
+                    Melnovo.ApplicationFramework.Presentation.ITool menuItem = designContextMenuTool.Tools.AddTool("AddToMyData");
+                    menuItem.IsFirstInGroup = true;
                 }
 
             }
@@ -1238,17 +1238,17 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 mCommandManager.Commands.Add(NavigateToAssociatedElementMenuCommand.Instance);
             if (!mCommandManager.Commands.ContainsKey(NavigateToAssociatedElementListCommand.Instance.Key))
                 mCommandManager.Commands.Add(NavigateToAssociatedElementListCommand.Instance);
-            string maneNaviMenuKey = "MELNOVO.DesignExplorer.NavigateToAssociatedElementMenu";
-            string maneNaviKey = "MELNOVO.DesignExplorer.NavigateToAssociatedElementList";
-            string naviCommonKey = ResourceManager.Instance.GetString("ID_COMMAND_CoreContextMenu_NavigateTo", "Shared");
-            MenuTool maneNaviMenu = mCommandBarManager.RootTools.AddMenuTool(maneNaviMenuKey, naviCommonKey, null, NavigateToAssociatedElementMenuCommand.Instance);
-            maneNaviMenu.IsContextMenu = true;
-            ITool maneNaviMenuTool = designContextMenuTool.Tools.AddTool(maneNaviMenuKey);
-            maneNaviMenuTool.IsFirstInGroup = true;
+            string navigateToMenuKey = "MELNOVO.DesignExplorer.NavigateToAssociatedElementMenu";
+            string navigateToListKey = "MELNOVO.DesignExplorer.NavigateToAssociatedElementList";
+            string navigateToKey = ResourceManager.Instance.GetString("ID_COMMAND_CoreContextMenu_NavigateTo", "Shared");
+            MenuTool navigateToMenu = mCommandBarManager.RootTools.AddMenuTool(navigateToMenuKey, navigateToKey, null, NavigateToAssociatedElementMenuCommand.Instance);
+            navigateToMenu.IsContextMenu = true;
+            ITool navigateToMenuTool = designContextMenuTool.Tools.AddTool(navigateToMenuKey);
+            navigateToMenuTool.IsFirstInGroup = true;
 
-            ListTool maneNaviList = mCommandBarManager.RootTools.AddListTool(maneNaviKey, NavigateToAssociatedElementListCommand.Instance);
-            maneNaviList.DisplayCheckmark = false;
-            maneNaviMenu.Tools.AddTool(maneNaviKey);
+            ListTool navigateToList = mCommandBarManager.RootTools.AddListTool(navigateToListKey, NavigateToAssociatedElementListCommand.Instance);
+            navigateToList.DisplayCheckmark = false;
+            navigateToMenu.Tools.AddTool(navigateToListKey);
 
             if (!ReadOnly(DbType.WORLD))
             {
@@ -1363,8 +1363,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
             mCommandBarManager.RootTools.AddStateButtonTool("Draft_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-            Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = draftContextMenuTool.Tools.AddTool("Draft_Attributes");
-            renderDrawListTool.IsFirstInGroup = true;
+            Melnovo.ApplicationFramework.Presentation.ITool menuItem = draftContextMenuTool.Tools.AddTool("Draft_Attributes");
+            menuItem.IsFirstInGroup = true;
 
             if (!ReadOnly(DbType.DRAFT))
             {
@@ -1382,8 +1382,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
             mCommandBarManager.RootTools.AddButtonTool("Draft_AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-            renderDrawListTool = draftContextMenuTool.Tools.AddTool("Draft_AddToMyData");
-            renderDrawListTool.IsFirstInGroup = true;
+            menuItem = draftContextMenuTool.Tools.AddTool("Draft_AddToMyData");
+            menuItem.IsFirstInGroup = true;
 
             string explorerKey = ResourceManager.Instance.GetString("ID_COMMAND_EXPLORER", "Shared");
             MenuTool draftNewExplorerMenu = mCommandBarManager.RootTools.AddMenuTool("Draft_NewExplorer", explorerKey, null);
@@ -1521,8 +1521,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string removeKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVE_ELEMENT", "Shared");
             mCommandBarManager.RootTools.AddButtonTool("Spooler_Remove", removeKey, null, "MELNOVO.DrawList.Remove");
-            Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = view3DExplorerTool.Tools.AddTool("Spooler_Remove");
-            renderDrawListTool.IsFirstInGroup = true;
+            Melnovo.ApplicationFramework.Presentation.ITool menuItem = view3DExplorerTool.Tools.AddTool("Spooler_Remove");
+            menuItem.IsFirstInGroup = true;
 
             string removeOnlyKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVEONLY_ELEMENT", "Shared");
             mCommandBarManager.RootTools.AddButtonTool("Spooler_RemoveOnly", removeOnlyKey, null, "MELNOVO.DrawList.RemoveOnly");
@@ -1530,19 +1530,19 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string highlightKey = ResourceManager.Instance.GetString("ID_COMMAND_HIGHLIGHT", "Shared");
             mCommandBarManager.RootTools.AddButtonTool("Spooler_Highlight", highlightKey, null, "MELNOVO.DrawList.Highlight");
-            renderDrawListTool = view3DExplorerTool.Tools.AddTool("Spooler_Highlight");
-            renderDrawListTool.IsFirstInGroup = true;
+            menuItem = view3DExplorerTool.Tools.AddTool("Spooler_Highlight");
+            menuItem.IsFirstInGroup = true;
 
-            string unhightlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
-            mCommandBarManager.RootTools.AddButtonTool("Spooler_Unhighlight", unhightlightKey, null, "MELNOVO.DrawList.Unhighlight");
+            string unhighlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
+            mCommandBarManager.RootTools.AddButtonTool("Spooler_Unhighlight", unhighlightKey, null, "MELNOVO.DrawList.Unhighlight");
             view3DExplorerTool.Tools.AddTool("Spooler_Unhighlight");
 
             spoolerContextMenuTool.Tools.AddTool("Spooler_View3D");
 
             string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
             mCommandBarManager.RootTools.AddStateButtonTool("Spooler_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-            renderDrawListTool = spoolerContextMenuTool.Tools.AddTool("Spooler_Attributes");
-            renderDrawListTool.IsFirstInGroup = true;
+            menuItem = spoolerContextMenuTool.Tools.AddTool("Spooler_Attributes");
+            menuItem.IsFirstInGroup = true;
             // Write checks use the SPOOLER database.
             if (!ReadOnly(DbType.SPOOLER))
             {
@@ -1559,8 +1559,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Spooler_AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-                renderDrawListTool = spoolerContextMenuTool.Tools.AddTool("Spooler_AddToMyData");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = spoolerContextMenuTool.Tools.AddTool("Spooler_AddToMyData");
+                menuItem.IsFirstInGroup = true;
             }
 
             string explorerKey = ResourceManager.Instance.GetString("ID_COMMAND_EXPLORER", "Shared");
@@ -1647,8 +1647,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("Cat_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = catalogueContextMenuTool.Tools.AddTool("Cat_Attributes");
-                renderDrawListTool.IsFirstInGroup = true;
+                Melnovo.ApplicationFramework.Presentation.ITool menuItem = catalogueContextMenuTool.Tools.AddTool("Cat_Attributes");
+                menuItem.IsFirstInGroup = true;
 
                 // The menu is read-only only when all four databases are read-only. One writable
                 // database is enough to offer Rename and Delete.
@@ -1850,8 +1850,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("System_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = systemContextMenuTool.Tools.AddTool("System_Attributes");
-                renderDrawListTool.IsFirstInGroup = true;
+                Melnovo.ApplicationFramework.Presentation.ITool menuItem = systemContextMenuTool.Tools.AddTool("System_Attributes");
+                menuItem.IsFirstInGroup = true;
 
 
                 string linkKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_LINK", "Shared");
@@ -1877,8 +1877,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 ListTool systemNewExplorerList = mCommandBarManager.RootTools.AddListTool("System_NewExplorerList", "MELNOVO.NewExplorer");
                 systemNewExplorerList.DisplayCheckmark = false;
                 systemNewExplorerMenu.Tools.AddTool("System_NewExplorerList");
-                renderDrawListTool = systemContextMenuTool.Tools.AddTool("System_NewExplorer");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = systemContextMenuTool.Tools.AddTool("System_NewExplorer");
+                menuItem.IsFirstInGroup = true;
 
 
                 if (!ReadOnly(DbType.WORLD))
@@ -1889,17 +1889,17 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                         {
                             string cutKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_CUT", "Shared");
                             mCommandBarManager.RootTools.AddButtonTool("System_ExplorerCut", cutKey, null, "MELNOVO.Explorer.Cut");
-                            renderDrawListTool = systemContextMenuTool.Tools.AddTool("System_ExplorerCut");
-                            renderDrawListTool.IsFirstInGroup = true;
+                            menuItem = systemContextMenuTool.Tools.AddTool("System_ExplorerCut");
+                            menuItem.IsFirstInGroup = true;
                         }
                         if ((systemConfig.EditMode & (byte)ExplorerEditMode.Edit) != 0)
                         {
                             string copyKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_COPY", "Shared");
                             mCommandBarManager.RootTools.AddButtonTool("System_ExplorerCopy", copyKey, null, "MELNOVO.Explorer.Copy");
-                            renderDrawListTool = systemContextMenuTool.Tools.AddTool("System_ExplorerCopy");
+                            menuItem = systemContextMenuTool.Tools.AddTool("System_ExplorerCopy");
                             if ((systemConfig.EditMode & (byte)ExplorerEditMode.Drag) == 0)
                             {
-                                renderDrawListTool.IsFirstInGroup = true;
+                                menuItem.IsFirstInGroup = true;
                             }
                         }
                         if (((systemConfig.EditMode & (byte)ExplorerEditMode.Edit) != 0 || (systemConfig.EditMode & (byte)ExplorerEditMode.Drag) != 0))
@@ -1930,8 +1930,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 }
                 string cancelKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_CANCEL", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("System_ExplorerCancel", cancelKey, null, "MELNOVO.Explorer.Cancel");
-                renderDrawListTool = systemRightClickContextMenuTool.Tools.AddTool("System_ExplorerCancel");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = systemRightClickContextMenuTool.Tools.AddTool("System_ExplorerCancel");
+                menuItem.IsFirstInGroup = true;
 
                 systemConfig.ContextMenu = systemContextMenuTool;
                 systemConfig.RightContextMenu = systemRightClickContextMenuTool;
@@ -2067,8 +2067,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             // Here the new-explorer entry is a plain button bound to the command, not a submenu
             // with a list.
             mCommandBarManager.RootTools.AddButtonTool("Admin_NewExplorer", explorerKey, null, "MELNOVO.NewExplorer");
-            Melnovo.ApplicationFramework.Presentation.ITool renderDrawListTool = adminContextMenuTool.Tools.AddTool("Admin_NewExplorer");
-            renderDrawListTool.IsFirstInGroup = true;
+            Melnovo.ApplicationFramework.Presentation.ITool menuItem = adminContextMenuTool.Tools.AddTool("Admin_NewExplorer");
+            menuItem.IsFirstInGroup = true;
 
             // A specific Admin Explorer (window) may already have been 
             // assigned a context menu.  If it has then use that instead of the default one
@@ -2115,8 +2115,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 }
                 string cancelKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_CANCEL", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Admin_ExplorerCancel", cancelKey, null, "MELNOVO.Explorer.Cancel");
-                renderDrawListTool = adminRightClickContextMenuTool.Tools.AddTool("Admin_ExplorerCancel");
-                renderDrawListTool.IsFirstInGroup = true;
+                menuItem = adminRightClickContextMenuTool.Tools.AddTool("Admin_ExplorerCancel");
+                menuItem.IsFirstInGroup = true;
                 adminConfig.RightContextMenu = adminRightClickContextMenuTool;
             }
 
@@ -2129,7 +2129,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         /// </summary>
         private static void CreateManuConfig()
         {
-            Melnovo.ApplicationFramework.Presentation.ITool manuContextMenuTool;
+            Melnovo.ApplicationFramework.Presentation.ITool menuItem;
 
             IExplorerTreeConfig manuConfig = new ExplorerTreeConfig();
 
@@ -2153,8 +2153,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             ////////////////////////////////////////////////////////////////
 
             // Manu explorer context menu
-            MenuTool manuianuContextMenuTool = mCommandBarManager.RootTools.AddMenuTool("Manu_ExplorerMenu", "", null, "");
-            manuianuContextMenuTool.IsContextMenu = true;
+            MenuTool manuContextMenuTool = mCommandBarManager.RootTools.AddMenuTool("Manu_ExplorerMenu", "", null, "");
+            manuContextMenuTool.IsContextMenu = true;
 
             string appName = mServiceManager.ApplicationName.ToUpperInvariant();
             if (appName == "DESIGN" 
@@ -2190,8 +2190,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string removeKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVE_ELEMENT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Manu_Remove", removeKey, null, "MELNOVO.DrawList.Remove");
-                manuContextMenuTool = view3DmanuTool.Tools.AddTool("Manu_Remove");
-                manuContextMenuTool.IsFirstInGroup = true;
+                menuItem = view3DmanuTool.Tools.AddTool("Manu_Remove");
+                menuItem.IsFirstInGroup = true;
 
                 string removeOnlyKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVEONLY_ELEMENT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Manu_RemoveOnly", removeOnlyKey, null, "MELNOVO.DrawList.RemoveOnly");
@@ -2199,36 +2199,36 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string highlightKey = ResourceManager.Instance.GetString("ID_COMMAND_HIGHLIGHT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Manu_Highlight", highlightKey, null, "MELNOVO.DrawList.Highlight");
-                manuContextMenuTool = view3DmanuTool.Tools.AddTool("Manu_Highlight");
-                manuContextMenuTool.IsFirstInGroup = true;
+                menuItem = view3DmanuTool.Tools.AddTool("Manu_Highlight");
+                menuItem.IsFirstInGroup = true;
 
-                string unhightlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
-                mCommandBarManager.RootTools.AddButtonTool("Manu_Unhighlight", unhightlightKey, null, "MELNOVO.DrawList.Unhighlight");
+                string unhighlightKey = ResourceManager.Instance.GetString("ID_COMMAND_UNHIGHLIGHT", "Shared");
+                mCommandBarManager.RootTools.AddButtonTool("Manu_Unhighlight", unhighlightKey, null, "MELNOVO.DrawList.Unhighlight");
                 view3DmanuTool.Tools.AddTool("Manu_Unhighlight");
 
-                manuianuContextMenuTool.Tools.AddTool("Manu_View3D");
+                manuContextMenuTool.Tools.AddTool("Manu_View3D");
 
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("Manu_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                manuContextMenuTool = manuianuContextMenuTool.Tools.AddTool("Manu_Attributes");
-                manuContextMenuTool.IsFirstInGroup = true;
+                menuItem = manuContextMenuTool.Tools.AddTool("Manu_Attributes");
+                menuItem.IsFirstInGroup = true;
 
                 if (!ReadOnly(DbType.MANUFACTURING))
                 {
                     string renameKey = ResourceManager.Instance.GetString("ID_COMMAND_RENAME", "Shared");
                     mCommandBarManager.RootTools.AddButtonTool("Manu_Rename", renameKey, null, "MELNOVO.Rename");
-                    manuianuContextMenuTool.Tools.AddTool("Manu_Rename");
+                    manuContextMenuTool.Tools.AddTool("Manu_Rename");
 
                     string deleteKey = ResourceManager.Instance.GetString("ID_COMMAND_DELETE", "Shared");
                     mCommandBarManager.RootTools.AddButtonTool("Manu_Delete", deleteKey, null, "MELNOVO.Delete");
-                    manuianuContextMenuTool.Tools.AddTool("Manu_Delete");
+                    manuContextMenuTool.Tools.AddTool("Manu_Delete");
                 }
 
 
                 string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Manu_AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-                manuContextMenuTool = manuianuContextMenuTool.Tools.AddTool("Manu_AddToMyData");
-                manuContextMenuTool.IsFirstInGroup = true;
+                menuItem = manuContextMenuTool.Tools.AddTool("Manu_AddToMyData");
+                menuItem.IsFirstInGroup = true;
             }
 
             string explorerKey = ResourceManager.Instance.GetString("ID_COMMAND_EXPLORER", "Shared");
@@ -2237,8 +2237,8 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             ListTool manuNewExplorerList = mCommandBarManager.RootTools.AddListTool("Manu_NewExplorerList", "MELNOVO.NewExplorer");
             manuNewExplorerList.DisplayCheckmark = false;
             manuNewExplorerMenu.Tools.AddTool("Manu_NewExplorerList");
-            manuContextMenuTool = manuianuContextMenuTool.Tools.AddTool("Manu_NewExplorer");
-            manuContextMenuTool.IsFirstInGroup = true;
+            menuItem = manuContextMenuTool.Tools.AddTool("Manu_NewExplorer");
+            menuItem.IsFirstInGroup = true;
 
             if (!ReadOnly(DbType.MANUFACTURING))
             {
@@ -2248,24 +2248,24 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                     {
                         string cutKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_CUT", "Shared");
                         mCommandBarManager.RootTools.AddButtonTool("Manu_ExplorerCut", cutKey, null, "MELNOVO.Explorer.Cut");
-                        manuContextMenuTool = manuianuContextMenuTool.Tools.AddTool("Manu_ExplorerCut");
-                        manuContextMenuTool.IsFirstInGroup = true;
+                        menuItem = manuContextMenuTool.Tools.AddTool("Manu_ExplorerCut");
+                        menuItem.IsFirstInGroup = true;
                     }
                     if ((manuConfig.EditMode & (byte)ExplorerEditMode.Edit) != 0)
                     {
                         string copyKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_COPY", "Shared");
                         mCommandBarManager.RootTools.AddButtonTool("Manu_ExplorerCopy", copyKey, null, "MELNOVO.Explorer.Copy");
-                        manuContextMenuTool = manuianuContextMenuTool.Tools.AddTool("Manu_ExplorerCopy");
+                        menuItem = manuContextMenuTool.Tools.AddTool("Manu_ExplorerCopy");
                         if ((manuConfig.EditMode & (byte)ExplorerEditMode.Drag) == 0)
                         {
-                            manuContextMenuTool.IsFirstInGroup = true;
+                            menuItem.IsFirstInGroup = true;
                         }
                     }
                     if (((manuConfig.EditMode & (byte)ExplorerEditMode.Edit) != 0 || (manuConfig.EditMode & (byte)ExplorerEditMode.Drag) != 0))
                     {
                         string pasteKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_PASTE", "Shared");
                         mCommandBarManager.RootTools.AddButtonTool("Manu_ExplorerPaste", pasteKey, null, "MELNOVO.Explorer.Paste");
-                        manuianuContextMenuTool.Tools.AddTool("Manu_ExplorerPaste");
+                        manuContextMenuTool.Tools.AddTool("Manu_ExplorerPaste");
                     }
                 }
             }
@@ -2279,12 +2279,12 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 }
                 else
                 {
-                    manuConfig.ContextMenu = manuianuContextMenuTool;
+                    manuConfig.ContextMenu = manuContextMenuTool;
                 }
             }
             else
             {
-                manuConfig.ContextMenu = manuianuContextMenuTool;
+                manuConfig.ContextMenu = manuContextMenuTool;
             }
 
             // add the new explorer config
@@ -2406,18 +2406,18 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             if (!mCommandManager.Commands.ContainsKey(NavigateToAssociatedElementListCommand.Instance.Key))
                 mCommandManager.Commands.Add(NavigateToAssociatedElementListCommand.Instance);
 
-            string maneNaviMenuKey = "MELNOVO.SchematicExplorer.NavigateToAssociatedElementMenu";
-            string maneNaviKey = "MELNOVO.SchematicExplorer.NavigateToAssociatedElementList";
-            string naviCommonKey = ResourceManager.Instance.GetString("ID_COMMAND_CoreContextMenu_NavigateTo", "Shared");
+            string navigateToMenuKey = "MELNOVO.SchematicExplorer.NavigateToAssociatedElementMenu";
+            string navigateToListKey = "MELNOVO.SchematicExplorer.NavigateToAssociatedElementList";
+            string navigateToKey = ResourceManager.Instance.GetString("ID_COMMAND_CoreContextMenu_NavigateTo", "Shared");
 
 
             // if "navigate to" submenu does not exist in context menu, add it under "new explorer" command
             MenuTool schematicContextMenuTool = (MenuTool)mCommandBarManager.RootTools["MELNOVO.SchematicExplorer.Menu.Context"];
-            MenuTool maneNaviMenu = null;
+            MenuTool navigateToMenu = null;
 
-            if (schematicContextMenuTool.Tools.Contains(maneNaviMenuKey))
+            if (schematicContextMenuTool.Tools.Contains(navigateToMenuKey))
             {
-                maneNaviMenu = (MenuTool)schematicContextMenuTool.Tools[maneNaviMenuKey];
+                navigateToMenu = (MenuTool)schematicContextMenuTool.Tools[navigateToMenuKey];
             }
             else
             {
@@ -2427,29 +2427,29 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 if (schematicContextMenuTool.Tools.Contains("MELNOVO.NewExplorer"))
                     index = schematicContextMenuTool.Tools.IndexOf("MELNOVO.NewExplorer");
 
-                maneNaviMenu = mCommandBarManager.RootTools.AddMenuTool(maneNaviMenuKey, naviCommonKey, null, NavigateToAssociatedElementMenuCommand.Instance);
-                maneNaviMenu.IsContextMenu = true;
+                navigateToMenu = mCommandBarManager.RootTools.AddMenuTool(navigateToMenuKey, navigateToKey, null, NavigateToAssociatedElementMenuCommand.Instance);
+                navigateToMenu.IsContextMenu = true;
 
-                Melnovo.ApplicationFramework.Presentation.ITool maneNaviMenuTool = schematicContextMenuTool.Tools.InsertTool(maneNaviMenuKey, index + 1);
-                maneNaviMenuTool.IsFirstInGroup = true;
+                Melnovo.ApplicationFramework.Presentation.ITool navigateToMenuTool = schematicContextMenuTool.Tools.InsertTool(navigateToMenuKey, index + 1);
+                navigateToMenuTool.IsFirstInGroup = true;
             }
 
 
-            ListTool maneNaviList = null;
+            ListTool navigateToList = null;
 
-            if (mCommandBarManager.RootTools.Contains(maneNaviKey))
+            if (mCommandBarManager.RootTools.Contains(navigateToListKey))
             {
-                maneNaviList = (ListTool)mCommandBarManager.RootTools[maneNaviKey];
+                navigateToList = (ListTool)mCommandBarManager.RootTools[navigateToListKey];
             }
             else
             {
-                maneNaviList = mCommandBarManager.RootTools.AddListTool(maneNaviKey, NavigateToAssociatedElementListCommand.Instance);
+                navigateToList = mCommandBarManager.RootTools.AddListTool(navigateToListKey, NavigateToAssociatedElementListCommand.Instance);
             }
-            maneNaviList.DisplayCheckmark = false;
+            navigateToList.DisplayCheckmark = false;
 
-            if (!maneNaviMenu.Tools.Contains(maneNaviKey))
+            if (!navigateToMenu.Tools.Contains(navigateToListKey))
             {
-                maneNaviMenu.Tools.AddTool(maneNaviKey);
+                navigateToMenu.Tools.AddTool(navigateToListKey);
             }
         }
 
