@@ -127,7 +127,7 @@ namespace MELNOVO.PDMS.Presentation
             config.ChangeCE = false;
             config.ShowLeaves = true;
             config.CreateFolders = false;
-            config.EditMode = 0;
+            config.EditMode = (byte)ExplorerEditMode.None;
             
             System.Collections.Hashtable filters = new System.Collections.Hashtable();
             // The filter string becomes the key of the single filter entry, with a null value.

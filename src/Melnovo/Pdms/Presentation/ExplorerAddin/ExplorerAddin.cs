@@ -221,7 +221,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
 
         /// <summary>
-        /// Starts a Explorer with a specific root element in a specific DocumentWindow (explorer tree view)
+        /// Starts an explorer with a specific root element in a specific DocumentWindow (explorer tree view)
         /// </summary>
         /// <param name="explorerTitle">The title for the explorer window</param>
         /// <param name="ele">The root element for the explorer</param>
@@ -258,8 +258,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 DockedWindow explorerWindow = TheWindowManager.CreateDockedWindow(key, explorerTitle, secondaryExplorerCtrl, DockedPosition.Left);
                 explorerWindow.Show();
-                string helpALink = "F1_EXPLORER_ADDIN";
-                explorerWindow.HelpALink = helpALink;
+                explorerWindow.HelpALink = "F1_EXPLORER_ADDIN";
 
                 mExplorerWindows.Add(key, explorerWindow);
                 // The width is set after creation. Every explorer in this add-in uses the same 225
@@ -327,8 +326,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 draftExplorer,
                 DockedPosition.Left);
             draftExplorerWindow.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            draftExplorerWindow.HelpALink = helpALink;
+            draftExplorerWindow.HelpALink = "F1_EXPLORER_ADDIN";
             mExplorerWindows.Add("DRAFT EXPLORER", draftExplorerWindow);
             draftExplorerWindow.Width = 225;
 
@@ -364,8 +362,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 catalogueExplorer,
                 DockedPosition.Left);
             catalogueWindow.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            catalogueWindow.HelpALink = helpALink;
+            catalogueWindow.HelpALink = "F1_EXPLORER_ADDIN";
             // This first Hide is followed by the module check below, which decides the final
             // state.
             catalogueWindow.Hide();
@@ -403,8 +400,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 explorer,
                 DockedPosition.Left);
             window.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            window.HelpALink = helpALink;
+            window.HelpALink = "F1_EXPLORER_ADDIN";
             // The explorer and its window are stored under different keys. The ribbon toggle and
             // ToolAdded match "FABRICATION EXPLORER", while mExplorers and the saved filters use
             // "SPOOLER EXPLORER".
@@ -503,8 +499,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 dictionaryExplorer,
                 DockedPosition.Left);
             dictionaryExplorerWindow.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            dictionaryExplorerWindow.HelpALink = helpALink;
+            dictionaryExplorerWindow.HelpALink = "F1_EXPLORER_ADDIN";
             mExplorerWindows.Add("DICTIONARY EXPLORER", dictionaryExplorerWindow);
             dictionaryExplorerWindow.Width = 225;
 
@@ -566,8 +561,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 globalExplorer,
                 DockedPosition.Left);
             globalExplorerWindow.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            globalExplorerWindow.HelpALink = helpALink;
+            globalExplorerWindow.HelpALink = "F1_EXPLORER_ADDIN";
             mExplorerWindows.Add("GLOBAL EXPLORER", globalExplorerWindow);
             globalExplorerWindow.Width = 225;
 
@@ -599,8 +593,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 manuExplorer,
                 DockedPosition.Left);
             manuExplorerWindow.SaveLayout = true;
-            string helpALink = "F1_EXPLORER_ADDIN";
-            manuExplorerWindow.HelpALink = helpALink;
+            manuExplorerWindow.HelpALink = "F1_EXPLORER_ADDIN";
             mExplorerWindows.Add("MANUFACTURING EXPLORER", manuExplorerWindow);
             manuExplorerWindow.Width = 225;
 
@@ -685,7 +678,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
 
         /// <summary>
-        /// Loas the settings from the settings profile file
+        /// Loads the settings from the settings profile file
         /// </summary>
         private void LoadSettings()
         {
@@ -1149,7 +1142,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string removeKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVE_ELEMENT", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Remove", removeKey, null, "MELNOVO.DrawList.Remove");
-                Melnovo.ApplicationFramework.Presentation.ITool menuItem = view3DExplorerTool.Tools.AddTool("Remove");
+                ITool menuItem = view3DExplorerTool.Tools.AddTool("Remove");
                 // IsFirstInGroup draws a separator above the item. Here it splits the add items
                 // from the remove items.
                 menuItem.IsFirstInGroup = true;
@@ -1215,7 +1208,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 {
                     string addToMyDataKey = ResourceManager.Instance.GetString("ID_COMMAND_ADD_TO_MY_DATA", "Shared");
                     mCommandBarManager.RootTools.AddButtonTool("AddToMyData", addToMyDataKey, null, "MELNOVO.MyData.Add");
-                    Melnovo.ApplicationFramework.Presentation.ITool menuItem = designContextMenuTool.Tools.AddTool("AddToMyData");
+                    ITool menuItem = designContextMenuTool.Tools.AddTool("AddToMyData");
                     menuItem.IsFirstInGroup = true;
                 }
 
@@ -1363,7 +1356,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
             mCommandBarManager.RootTools.AddStateButtonTool("Draft_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-            Melnovo.ApplicationFramework.Presentation.ITool menuItem = draftContextMenuTool.Tools.AddTool("Draft_Attributes");
+            ITool menuItem = draftContextMenuTool.Tools.AddTool("Draft_Attributes");
             menuItem.IsFirstInGroup = true;
 
             if (!ReadOnly(DbType.DRAFT))
@@ -1465,7 +1458,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 }
                 string cancelKey = ResourceManager.Instance.GetString("ID_EXPLORER_MENU_CANCEL", "Shared");
                 mCommandBarManager.RootTools.AddButtonTool("Draft_ExplorerCancel", cancelKey, null, "MELNOVO.Explorer.Cancel");
-                Melnovo.ApplicationFramework.Presentation.ITool cancelTool = draftRightClickContextMenuTool.Tools.AddTool("Draft_ExplorerCancel");
+                ITool cancelTool = draftRightClickContextMenuTool.Tools.AddTool("Draft_ExplorerCancel");
                 cancelTool.IsFirstInGroup = true;
                 draftConfig.RightContextMenu = draftRightClickContextMenuTool;
             }
@@ -1521,7 +1514,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
             string removeKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVE_ELEMENT", "Shared");
             mCommandBarManager.RootTools.AddButtonTool("Spooler_Remove", removeKey, null, "MELNOVO.DrawList.Remove");
-            Melnovo.ApplicationFramework.Presentation.ITool menuItem = view3DExplorerTool.Tools.AddTool("Spooler_Remove");
+            ITool menuItem = view3DExplorerTool.Tools.AddTool("Spooler_Remove");
             menuItem.IsFirstInGroup = true;
 
             string removeOnlyKey = ResourceManager.Instance.GetString("ID_COMMAND_REMOVEONLY_ELEMENT", "Shared");
@@ -1647,7 +1640,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("Cat_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool menuItem = catalogueContextMenuTool.Tools.AddTool("Cat_Attributes");
+                ITool menuItem = catalogueContextMenuTool.Tools.AddTool("Cat_Attributes");
                 menuItem.IsFirstInGroup = true;
 
                 // The menu is read-only only when all four databases are read-only. One writable
@@ -1714,8 +1707,6 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             mConfigs.Add("Property", catalogueConfig);
             mConfigs.Add("Design", catalogueConfig);
             mConfigs.Add("Draft", catalogueConfig);
-
-            return;
         }
 
         /// <summary>
@@ -1842,7 +1833,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             // System explorer context menu
             /////////////////System Context Menu////////////////////
 
-            if (appName == "DESIGN" || appName.ToUpper(CultureInfo.InvariantCulture) =="OUTFITTING" || appName.ToUpper(CultureInfo.InvariantCulture) =="SCHEMATICMODELMANAGER")
+            if (appName == "DESIGN" || appName =="OUTFITTING" || appName =="SCHEMATICMODELMANAGER")
             {
                 MenuTool systemContextMenuTool = mCommandBarManager.RootTools.AddMenuTool("System_ExplorerMenu", "", null, "");
                 systemContextMenuTool.IsContextMenu = true;
@@ -1850,7 +1841,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
 
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("System_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool menuItem = systemContextMenuTool.Tools.AddTool("System_Attributes");
+                ITool menuItem = systemContextMenuTool.Tools.AddTool("System_Attributes");
                 menuItem.IsFirstInGroup = true;
 
 
@@ -1959,7 +1950,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("Dict_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool menuTool = dictionaryContextMenuTool.Tools.AddTool("Dict_Attributes");
+                ITool menuTool = dictionaryContextMenuTool.Tools.AddTool("Dict_Attributes");
                 menuTool.IsFirstInGroup = true;
 
                 if (!ReadOnly(DbType.DICTIONARY))
@@ -2059,7 +2050,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             {
                 string attrKey = ResourceManager.Instance.GetString("ID_COMMAND_SHOW_ATTRIBUTES", "Shared");
                 mCommandBarManager.RootTools.AddStateButtonTool("Admin_Attributes", attrKey, null, "MELNOVO.Attributes.Show");
-                Melnovo.ApplicationFramework.Presentation.ITool menuTool = adminContextMenuTool.Tools.AddTool("Admin_Attributes");
+                ITool menuTool = adminContextMenuTool.Tools.AddTool("Admin_Attributes");
                 menuTool.IsFirstInGroup = true;
             }
 
@@ -2067,7 +2058,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             // Here the new-explorer entry is a plain button bound to the command, not a submenu
             // with a list.
             mCommandBarManager.RootTools.AddButtonTool("Admin_NewExplorer", explorerKey, null, "MELNOVO.NewExplorer");
-            Melnovo.ApplicationFramework.Presentation.ITool menuItem = adminContextMenuTool.Tools.AddTool("Admin_NewExplorer");
+            ITool menuItem = adminContextMenuTool.Tools.AddTool("Admin_NewExplorer");
             menuItem.IsFirstInGroup = true;
 
             // A specific Admin Explorer (window) may already have been 
@@ -2129,7 +2120,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         /// </summary>
         private static void CreateManuConfig()
         {
-            Melnovo.ApplicationFramework.Presentation.ITool menuItem;
+            ITool menuItem;
 
             IExplorerTreeConfig manuConfig = new ExplorerTreeConfig();
 
@@ -2292,10 +2283,10 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
 
         /// <summary>
-        /// Retrieve a explorer config
+        /// Retrieve an explorer config
         /// </summary>
         /// <param name="name">Key value of the explorer config i.e. Design, Draft, ...</param>
-        /// <returns>Returns the Explorer Tree configutation.</returns>
+        /// <returns>Returns the Explorer Tree configuration.</returns>
         public static IExplorerTreeConfig GetConfig(string name)
         {
             if (mConfigs.ContainsKey(name))
@@ -2340,7 +2331,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         }
 
         /// <summary>
-        /// Creates the explorer tool state comands for the command bar
+        /// Creates the explorer tool state commands for the command bar
         /// </summary>
         /// <param name="sender">Command Manager</param>
         /// <param name="e">EventArgs</param>
@@ -2430,7 +2421,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 navigateToMenu = mCommandBarManager.RootTools.AddMenuTool(navigateToMenuKey, navigateToKey, null, NavigateToAssociatedElementMenuCommand.Instance);
                 navigateToMenu.IsContextMenu = true;
 
-                Melnovo.ApplicationFramework.Presentation.ITool navigateToMenuTool = schematicContextMenuTool.Tools.InsertTool(navigateToMenuKey, index + 1);
+                ITool navigateToMenuTool = schematicContextMenuTool.Tools.InsertTool(navigateToMenuKey, index + 1);
                 navigateToMenuTool.IsFirstInGroup = true;
             }
 

@@ -57,7 +57,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             }
         }
 
-        public override System.Collections.ArrayList List
+        public override ArrayList List
         {
             get
             {
@@ -70,7 +70,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
         /// Builds display strings and fills mReferences in step with them; the two lists must keep
         /// the same order and length.
         /// </summary>
-        private System.Collections.ArrayList References()
+        private ArrayList References()
         {
             ArrayList memberList = new ArrayList();
             mReferences.Clear();
@@ -108,7 +108,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             return memberList;
         }
 
-        System.Collections.ArrayList mReferences;
+        ArrayList mReferences;
 
     }
 #pragma warning restore 1591
