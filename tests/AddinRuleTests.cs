@@ -13,7 +13,7 @@ using Xunit;
 namespace ExplorerTests
 {
     /// <summary>
-    /// The module branches, menus, windows and settings rules that the add-in's jobs rest on.
+    /// The module branches, menus, windows and settings rules that the add-in's features rest on.
     /// </summary>
     public class AddinRuleTests
     {

@@ -810,13 +810,13 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
                 IWindow explorerWindow = (IWindow)mExplorerWindows[windowKey.ToUpperInvariant()];
                 // Any tool whose key ends in an explorer window key is assumed to be a
                 // StateButtonTool. Any other tool type makes this cast throw.
-                StateButtonTool tempTool = (StateButtonTool)tool;
+                StateButtonTool toggleTool = (StateButtonTool)tool;
                 // Initial checked state mirrors the window's visibility at the moment the tool is
                 // added.
-                tempTool.Checked = explorerWindow.Visible;
-                tempTool.ToolClick += new EventHandler(this.ShowExplorer_ToolClick);
+                toggleTool.Checked = explorerWindow.Visible;
+                toggleTool.ToolClick += new EventHandler(this.ShowExplorer_ToolClick);
                 // Stored by window title for Explorer_Closing. Adding the same title twice throws.
-                mStateButtonTools.Add(explorerWindow.Title.ToUpperInvariant(), tempTool);
+                mStateButtonTools.Add(explorerWindow.Title.ToUpperInvariant(), toggleTool);
             }
             else if (mExplorerSettingsForm != null)
             {

@@ -16,9 +16,9 @@ using Xunit;
 namespace ExplorerTests
 {
     /// <summary>
-    /// One test a job, driven as the host or a user drives it.
+    /// One test a feature, driven as the host or a user drives it.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         [Fact]
         public void StartBuildsTheModulesExplorersAndRegistersTheService()
