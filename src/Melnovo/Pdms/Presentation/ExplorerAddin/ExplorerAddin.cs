@@ -1833,7 +1833,7 @@ namespace Melnovo.Pdms.Presentation.ExplorerAddin
             // System explorer context menu
             /////////////////System Context Menu////////////////////
 
-            if (appName == "DESIGN" || appName =="OUTFITTING" || appName =="SCHEMATICMODELMANAGER")
+            if (appName == "DESIGN" || appName == "OUTFITTING" || appName == "SCHEMATICMODELMANAGER")
             {
                 MenuTool systemContextMenuTool = mCommandBarManager.RootTools.AddMenuTool("System_ExplorerMenu", "", null, "");
                 systemContextMenuTool.IsContextMenu = true;
